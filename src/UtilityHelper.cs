@@ -184,10 +184,9 @@ namespace TalnoNex.BizModule.Common
             DateTime tempfirst, templast;
             tempfirst = new DateTime(year, 1, 1);
             templast = new DateTime(year + 1, 1, 1);
-            // Sunday is mapped to 7 so that weeks run Sunday to Saturday. For example, if January
+            // Weeks run Sunday (0) to Saturday, and week 1 holds January 1. For example, if January
             // 1 is a Wednesday (3), week 1 starts on the previous December 29.
             int daysofweek = (int)tempfirst.DayOfWeek;
-            if (daysofweek == 0) daysofweek = 7;
             first = tempfirst.AddDays((weeks - 1) * 7 - daysofweek);  //暂定第一天
             if (first.Year < year)
             {  //超过一年，特殊处理
