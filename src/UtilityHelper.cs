@@ -184,24 +184,25 @@ namespace TalnoNex.BizModule.Common
             DateTime tempfirst, templast;
             tempfirst = new DateTime(year, 1, 1);
             templast = new DateTime(year + 1, 1, 1);
-            // Weeks run Sunday (0) to Saturday, and week 1 holds January 1. For example, if January
-            // 1 is a Wednesday (3), week 1 starts on the previous December 29.
+            // Weeks run Sunday (0) to Saturday, and week 1 is first taken as the week that holds
+            // January 1. For example, if January 1 is a Wednesday (3), it starts on December 29.
+            // When that week starts in the previous year, the rule can move every week a week later.
             int daysofweek = (int)tempfirst.DayOfWeek;
             first = tempfirst.AddDays((weeks - 1) * 7 - daysofweek);  //暂定第一天
-            if (first.Year < year)
+            if (daysofweek > 0)
             {  //超过一年，特殊处理
                 switch (weekrule)
                 {
                     case CalendarWeekRule.FirstDay:
-                        first = tempfirst;  //该年的1月1号
+                        if (weeks == 1) first = tempfirst;  //该年的1月1号
                         break;
                     case CalendarWeekRule.FirstFullWeek:
                         first = first.AddDays(7);
                         break;
                     case CalendarWeekRule.FirstFourDayWeek:
-                        // More than 3 days before January 1 means at most 3 days of this week fall
-                        // in the year, so week 1 starts a week later.
-                        if (tempfirst.Subtract(first).Days > 3)
+                        // More than 3 days before January 1 means at most 3 days of that week fall
+                        // in the year, so week 1 and every week after it start a week later.
+                        if (daysofweek > 3)
                         { //1号不在第一周内
                             first = first.AddDays(7);
                         }

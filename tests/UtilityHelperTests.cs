@@ -160,7 +160,9 @@ namespace TalnoNex.BizModule.Common.Tests
         [InlineData(2025, 1, CalendarWeekRule.FirstDay, "2025-01-01", "2025-01-07 23:59:59")]
         [InlineData(2025, 1, CalendarWeekRule.FirstFullWeek, "2025-01-05", "2025-01-11 23:59:59")]
         [InlineData(2025, 53, CalendarWeekRule.FirstDay, "2025-12-28", "2025-12-31 23:59:59")]
-        [InlineData(2025, 53, CalendarWeekRule.FirstFullWeek, "2025-12-28", "2026-01-03 23:59:59")]
+        [InlineData(2025, 2, CalendarWeekRule.FirstFullWeek, "2025-01-12", "2025-01-18 23:59:59")]
+        [InlineData(2025, 52, CalendarWeekRule.FirstFullWeek, "2025-12-28", "2026-01-03 23:59:59")]
+        [InlineData(2026, 2, CalendarWeekRule.FirstFourDayWeek, "2026-01-11", "2026-01-17 23:59:59")]
         [InlineData(2024, 53, CalendarWeekRule.FirstFourDayWeek, "2024-12-22", "2024-12-28 23:59:59")]
         [InlineData(2023, 2, CalendarWeekRule.FirstDay, "2023-01-08", "2023-01-14 23:59:59")]
         public void GetDaysOfWeeks_GivesSundayToSaturdayWeekByRule(int year, int weeks, CalendarWeekRule rule, string first, string last)
