@@ -23,10 +23,10 @@ namespace TalnoNex.BizModule.Common
 
             // The expression is evaluated over every row of flow, since no filter is passed.
             object o = flow.Compute(expression, null);
-            int total = 1;
+            int divisor = 1;
             if (hastotal)
             {
-                total = 2;
+                divisor = 2;
             }
             if (o is DBNull)
             {
@@ -34,7 +34,7 @@ namespace TalnoNex.BizModule.Common
             }
             else
             {
-                drNew[1] = Convert.ToInt32(o) / total;
+                drNew[1] = Convert.ToInt32(o) / divisor;
             }
 
             dt.Rows.Add(drNew);
